@@ -9,8 +9,6 @@ namespace PedmFileParametersExtractor
     {
         public static ExtractedParameters ExtractParameters(string filePath)
         {
-            var name = Path.GetFileName(filePath);
-
             string hash;
             using (var fileStream = File.OpenRead(filePath))
             using (var sha256 = SHA256.Create())
@@ -18,13 +16,11 @@ namespace PedmFileParametersExtractor
                 hash = BitConverter.ToString(sha256.ComputeHash(fileStream)).Replace("-", "");
             }
 
-            var organization = GetOrganization(filePath);
-
             return new ExtractedParameters
             {
-                Name = name,
+                Name = Path.GetFileName(filePath),
                 Hash = hash,
-                Signature = organization,
+                Signature = GetOrganization(filePath),
                 Path = Path.GetDirectoryName(filePath) ?? string.Empty
             };
         }
